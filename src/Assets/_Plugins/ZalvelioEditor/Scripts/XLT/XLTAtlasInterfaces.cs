@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using Talvolor;
+using UnityEngine;
+
+public static class Atlas
+{
+  public static void DestroyTexture(Texture2D texture)
+  {
+    texture = null;
+  }
+
+  public static void PackTextures(ref List<AtlasElement> elements, out int usedMethod, out int usedSize, int spacing, out Point atlasSize)
+  {
+    // Local vars:
+    atlasSize = Point.zero;
+    usedMethod = 0;
+    usedSize = 32; // Minimal size a sheet must have.
+    if (elements == null || elements.Count == 0) { return; }
+
+    // Set common data:
+    Rect[] rects;
+
+    int[] methods = new int[] { 0, 1, 2, 3, 4, 5, 6, 7 };
+    int[] sizes = new int[] { 32, 64, 128, 256, 512, 1024, 2048, 4096 };
+    float bestMagnitude = -1;
+    for (int i = 1; i < methods.Length; i++)
+    {
+      for (int j = 0; j < sizes.Length; j++)
+      {
+        //Get rects:
+        elements.SetDefaultRotations();
+        Point tPoint;
+        rects = GetPackRects(ref elements, i, sizes[j], spacing, out tPoint);
+
+        //Get info:
+        if (rects == null) { continue; }
+        float tInt = SizeMagnitude(tPoint);
+
+        //Memorize:
+        if (usedMethod == 0) { usedMethod = i; usedSize = j; bestMagnitude = tInt; }
+        else if (tInt < bestMagnitude) { usedMethod = i; usedSize = j; bestMagnitude = tInt; }
+      }
+    }
+    elements.SetDefaultRotations();
+    usedSize = sizes[usedSize];
+
+    // Set atlas and return rects:
+    rects = GetPackRects(ref elements, usedMethod, usedSize, spacing, out atlasSize);
+    if (rects != null) { elements.SetAllPositions(rects); }
+    else { Debug.Log("Either something went wrong or textures don't fit in the package!"); }
+  }
+
+  public static void PackTextures(ref List<AtlasElement> elements, int method, int maxSize, int spacing, out Point atlasSize)
+  {
+    // Local vars:
+    atlasSize = Point.zero;
+    if (elements == null || elements.Count == 0) { return; }
+
+
+    // Set common data:
+    Rect[] rects = null;
+    if (method == 0) { return; }
+    elements.SetDefaultRotations();
+    rects = GetPackRects(ref elements, method, maxSize, spacing, out atlasSize);
+
+    // Set atlas and return rects:
+    if (rects != null) { elements.SetAllPositions(rects); }
+    else { Debug.Log("Either something went wrong or textures don't fit in the package!"); }
+  }
+
+  private static Rect[] GetPackRects(ref List<AtlasElement> elements, int method, int size, int spacing, out Point atlasSize)
+  {
+    switch (method)
+    {
+      case 1: return AtlasPacker.Pack_MethodA(GetContainedElements(elements), size, spacing, out atlasSize);
+      case 2: return AtlasPacker.Pack_MethodC(GetContainedElements(elements), size, spacing, out atlasSize);
+      default: return AtlasPacker.Pack_MethodD(GetContainedElements(elements), size, method - 3, spacing, out atlasSize);
+    }
+  }
+
+  private static AtlasElement[] GetContainedElements(List<AtlasElement> elements)
+  {
+    List<AtlasElement> nelements = new List<AtlasElement>();
+    for (int i = 0; i < elements.Count; i++)
+    {
+      if (elements[i].texture) { nelements.Add(elements[i]); }
+    }
+    return nelements.ToArray();
+  }
+
+  public static float SizeMagnitude(Point size)
+  {
+    return ((float)size.x + (float)size.y) * 0.5f;
+  }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StaticGameObject : MonoBehaviour {
+
+	void Awake ()
+	{
+		DontDestroyOnLoad(this);
+	}
+}
