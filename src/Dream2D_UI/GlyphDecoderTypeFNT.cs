@@ -34,7 +34,7 @@ public class GlyphDecoderTypeFNT : IDream2DGlyphDecoder
         m_y = int.Parse(parts[2].Replace("y=", string.Empty));
 
         string c = parts[8].Replace("letter=\"", string.Empty);
-        m_glyph = c == "space\"" ? ' ' + string.Empty : c.Remove(1, 2);
+        m_glyph = c == "space\"" ? ' ' + string.Empty : c.Remove(1);
         
         m_width = int.Parse(parts[3].Replace("width=", string.Empty));
         m_height = int.Parse(parts[4].Replace("height=", string.Empty));
