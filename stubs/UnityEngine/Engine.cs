@@ -101,13 +101,13 @@ namespace UnityEngine
             if (component is Transform) { go = component.gameObject; }
             if (go == null)
             {
-                obj.m_destroyed = true;
                 if (component != null) { component.gameObject.m_components.Remove(component); Finish(component); }
+                obj.m_destroyed = true;
                 return;
             }
             go.m_destroyed = true;
             foreach (Transform child in go.transform) { DestroyNow(child.gameObject); }
-            foreach (Component c in go.m_components.ToArray()) { c.m_destroyed = true; Finish(c); }
+            foreach (Component c in go.m_components.ToArray()) { Finish(c); c.m_destroyed = true; }
             go.transform.parent = null;
             objects.Remove(go);
         }

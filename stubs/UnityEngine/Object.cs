@@ -182,28 +182,28 @@ namespace UnityEngine
             set
             {
                 Vector3 p = position; Quaternion r = rotation; Vector3 s = lossyScale;
-                if (m_parent != null) { m_parent.m_children.Remove(this); }
+                if ((object)m_parent != null) { m_parent.m_children.Remove(this); }
                 m_parent = value;
-                if (value != null) { value.m_children.Add(this); }
+                if ((object)value != null) { value.m_children.Add(this); }
                 position = p; rotation = r;
-                Vector3 ps = value != null ? value.lossyScale : Vector3.one;
+                Vector3 ps = (object)value != null ? value.lossyScale : Vector3.one;
                 localScale = new Vector3(s.x / ps.x, s.y / ps.y, s.z / ps.z);
             }
         }
 
         public Vector3 position
         {
-            get { return m_parent == null ? localPosition : m_parent.TransformPoint(localPosition); }
-            set { localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
+            get { return (object)m_parent == null ? localPosition : m_parent.TransformPoint(localPosition); }
+            set { localPosition = (object)m_parent == null ? value : m_parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return m_parent == null ? localRotation : m_parent.rotation * localRotation; }
-            set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+            get { return (object)m_parent == null ? localRotation : m_parent.rotation * localRotation; }
+            set { localRotation = (object)m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
         }
 
-        public Vector3 lossyScale { get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); } }
+        public Vector3 lossyScale { get { return (object)m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); } }
 
         public Vector3 up
         {
