@@ -21,6 +21,30 @@ namespace InsideDebris.Tests
             Engine.Step();
         }
 
+        /// <summary>
+        /// An empty scene with the UI camera, for the libraries' own tests.
+        /// </summary>
+        public static void Stage(int width = 979, int height = 1280)
+        {
+            Engine.Reset(1);
+            Engine.SetScreen(width, height);
+            GameObject camera = new GameObject("UI Camera");
+            camera.tag = "UICamera";
+            camera.AddComponent<Camera>();
+            Dream2DUI.RecalculateCamera();
+        }
+
+        public static T Element<T>(string guide, string part, int atlasWidth = 100, int atlasHeight = 100) where T : Dream2DElement, new()
+        {
+            T element = new T();
+            Scene.Set(element, "m_atlasGuide", guide == null ? null : new TextAsset(guide));
+            Scene.Set(element, "m_atlasPart", part);
+            Scene.Set(element, "m_material", new Material(Dream2DUI.uiShader) { mainTexture = new Texture2D(atlasWidth, atlasHeight) });
+            return element;
+        }
+
+        public static Mesh MeshOf(Dream2DElement element) { return element.transform.GetComponent<MeshFilter>().sharedMesh; }
+
         public string Play(string commands)
         {
             StringWriter output = new StringWriter();

@@ -208,13 +208,15 @@ namespace Talvolor
 
         public static void ArrangeByName<T>(this List<T> list, ArrangeType arrangeType, string key) where T : Component
         {
-            list = arrangeType == ArrangeType.ByString ? // Check if sort should be done by string or number
+            var arranged = arrangeType == ArrangeType.ByString ? // Check if sort should be done by string or number
                 (string.IsNullOrEmpty(key) ? // Check is key string is provided, if none use first numeric and string values
                 list.OrderBy(i => i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0)))).ToList() : // Arrange by string, then rearrange result by int
                 list.OrderBy(i => i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOf(key), 0))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOf(key), 0)))).ToList()) : // Arrange by string, then rearrange result by int
                 (string.IsNullOrEmpty(key) ? // Check is key string is provided, if none use these index to compare for int
                 list.OrderBy(i => int.Parse(i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0)))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0)))).ToList() :
                 list.OrderBy(i => int.Parse(i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOf(key), 0)))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOf(key), 0)))).ToList());
+            list.Clear();
+            list.AddRange(arranged);
         }
 
         /// <summary>
