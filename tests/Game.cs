@@ -16,6 +16,7 @@ namespace InsideDebris.Tests
         public Game(int seed = 1)
         {
             Engine.Reset(seed);
+            Engine.SetScreen(979, 1280);
             Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
             manager = Scene.Load();
             Engine.Step();
