@@ -294,7 +294,6 @@ namespace UnityEngine
         public static int touchCount { get { return m_touching ? 1 : 0; } }
         public static Touch[] touches { get { return m_touching ? new Touch[] { m_touch } : new Touch[0]; } }
 
-        public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetMouseButtonDown(int button) { return m_buttonsDown.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return m_buttonsUp.Contains(button); }
         public static bool GetKeyDown(KeyCode key) { return m_keysDown.Contains(key); }

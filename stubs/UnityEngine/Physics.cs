@@ -77,7 +77,7 @@ namespace UnityEngine
                 Vector3 closest = start + (length > 0 ? direction * (along / length) : Vector3.zero);
                 float r = c.worldRadius, d = Vector3.Distance(closest, c.worldCenter);
                 if (d > r) { continue; }
-                float entry = Mathf.Max(0, along - Mathf.Sqrt(r * r - d * d));
+                float entry = Mathf.Max(0, along - (float)System.Math.Sqrt(r * r - d * d));
                 if (found && entry >= hitInfo.distance) { continue; }
                 found = true;
                 hitInfo = new RaycastHit { collider = c, distance = entry, point = start + (length > 0 ? direction * (entry / length) : Vector3.zero) };

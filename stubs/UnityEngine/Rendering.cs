@@ -73,8 +73,6 @@ namespace UnityEngine
         public bool receiveShadows = true;
         public Material sharedMaterial;
 
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-
         /// <summary>The mesh's bounds in world space.</summary>
         public virtual Bounds bounds
         {
@@ -121,7 +119,7 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
     }
 
-    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
+    public enum TextureFormat { ARGB32 = 5 }
 
     public class Texture : Object
     {
