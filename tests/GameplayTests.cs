@@ -8,6 +8,19 @@ namespace InsideDebris.Tests
     {
         static bool Gone(GameObject go) { return go == null; }
 
+        /// <summary>
+        /// A round with a chain of two brains whose lightning crosses the power placed between them.
+        /// </summary>
+        static GameObject ChainAcross(Game game, int power, float powerY)
+        {
+            game.StartRound();
+            game.Place(game.Spawner.brainerObjects[0], 200, 600);
+            GameObject placed = game.Place(game.Spawner.powerObjects[power], 350, powerY);
+            game.Place(game.Spawner.brainerObjects[0], 500, 600);
+            game.Play("touch 200 600; move 500 600; release");
+            return placed;
+        }
+
         [Fact]
         public void AChainOfTheChosenLengthScoresAndRemovesItsBrains()
         {
@@ -54,11 +67,7 @@ namespace InsideDebris.Tests
         public void LightningAcrossAClockAddsPointsAndSlowsTimeForAWhile()
         {
             Game game = new Game();
-            game.StartRound();
-            game.Place(game.Spawner.brainerObjects[0], 200, 600);
-            GameObject clock = game.Place(game.Spawner.powerObjects[0], 350, 610);
-            game.Place(game.Spawner.brainerObjects[0], 500, 600);
-            game.Play("touch 200 600; move 500 600; release");
+            GameObject clock = ChainAcross(game, 0, 610);
             Assert.Equal(40, game.Round.points);
             Assert.True(game.Round.slowTimeActive);
             Assert.Equal(0.2f, Time.timeScale);
@@ -77,11 +86,7 @@ namespace InsideDebris.Tests
         public void LightningAcrossADynamiteDefusesItForPoints()
         {
             Game game = new Game();
-            game.StartRound();
-            game.Place(game.Spawner.brainerObjects[0], 200, 600);
-            GameObject dynamite = game.Place(game.Spawner.powerObjects[1], 350, 590);
-            game.Place(game.Spawner.brainerObjects[0], 500, 600);
-            game.Play("touch 200 600; move 500 600; release");
+            GameObject dynamite = ChainAcross(game, 1, 590);
             Assert.Equal(70, game.Round.points);
             game.Play("wait 6");
             Assert.True(Gone(dynamite));
@@ -93,15 +98,11 @@ namespace InsideDebris.Tests
         public void AfterAGeneratorTheNextTapOnAPowerTriggersIt()
         {
             Game game = new Game();
-            game.StartRound();
+            ChainAcross(game, 2, 600);
+            Assert.Equal(20, game.Round.points);
             GameObject dynamite = game.Place(game.Spawner.powerObjects[1], 800, 300);
             game.Play("touch 800 300; release");
-            Assert.Equal(0, game.Round.points);
-
-            game.Place(game.Spawner.brainerObjects[0], 200, 600);
-            game.Place(game.Spawner.powerObjects[2], 350, 600);
-            game.Place(game.Spawner.brainerObjects[0], 500, 600);
-            game.Play("touch 200 600; move 500 600; release");
+            Assert.Equal(20, game.Round.points);
             Assert.False(game.Round.generatorActive);
             game.Play("wait 1.1");
             Assert.True(game.Round.generatorActive);

@@ -58,7 +58,7 @@ public static class AtlasPacker
   }
 
   // Maximal free rectangles, largest element first; heuristic: 0 best short side fit, 1 best long side fit,
-  // 2 best area fit, 3 bottom-left, 4 contact point (any other value: 0). An element is turned by 90° where
+  // 2 best area fit, 3 bottom-left, 4 contact point (any other value: 0). An element is turned by 90 degrees where
   // only that fits or it scores better; the turns are made on the elements only when all of them fit.
   public static Rect[] Pack_MethodD(AtlasElement[] elements, int size, int heuristic, int spacing, out Point atlasSize)
   {
