@@ -103,6 +103,8 @@ namespace InsideDebris.Tests
             Assert.Equal(new Vector3(1, 2, 3), root.GetChildrenList().GetPositions(Space.Self)[2]);
             Assert.Equal(Vector3.one * 2, root.GetChildrenList().GetScales(Space.World)[2]);
             Assert.Equal(Quaternion.AngleAxis(90, Vector3.up), root.GetChildrenList().GetRotations(Space.Self)[2]);
+            Assert.Equal(new Vector3(11, 2, 3), root.GetChildrenList().GetProperty<Vector3>(Space.World, Unity.PropertyType.Position)[2]);
+            Assert.Equal(Quaternion.AngleAxis(90, Vector3.up), root.GetChildrenList().GetProperty<Quaternion>(Space.Self, Unity.PropertyType.Rotation)[2]);
 
             List<Transform> list = root.GetChildrenList();
             list.ArrangeByName(Unity.ArrangeType.ByString);

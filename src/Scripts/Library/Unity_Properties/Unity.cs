@@ -59,7 +59,7 @@ namespace Talvolor
 
         #region Unity Transform Properties
         public enum PropertyType { Position, Rotation, Scale }
-        public static List<T> GetProperty<T>(this List<Transform> transforms, Space spaceRelation, PropertyType propertyType) where T : UnityEngine.Object
+        public static List<T> GetProperty<T>(this List<Transform> transforms, Space spaceRelation, PropertyType propertyType)
         {
             var propertyList = new List<T>();
             if (typeof(T) == typeof(Vector3))
