@@ -144,7 +144,7 @@ namespace UnityEngine
             assetMode = asset;
             go.tag = original.tag; go.layer = original.layer;
             Transform t = go.transform, o = original.transform;
-            if (parent != null) { parent.m_children.Add(t); SetParent(t, parent); }
+            t.parent = parent;
             t.localPosition = o.localPosition; t.localRotation = o.localRotation; t.localScale = o.localScale;
             map[original] = go; map[o] = t;
             clones.Add(go);
@@ -158,11 +158,6 @@ namespace UnityEngine
             }
             foreach (Transform child in o) { CloneObjects(child.gameObject, t, map, clones); }
             return go;
-        }
-
-        private static void SetParent(Transform child, Transform parent)
-        {
-            typeof(Transform).GetField("m_parent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(child, parent);
         }
 
         private static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
