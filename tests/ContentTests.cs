@@ -116,6 +116,7 @@ namespace InsideDebris.Tests
             Assert.Equal(new Color(1, 3, 0), elements[0].texture.GetPixel(1, 0));
             Assert.True(elements[1].isRotated);
             Assert.Equal(2, elements[1].texture.width);
+            Assert.Equal(new Color(3, 2, 0), elements[1].texture.GetPixel(1, 2));
             AtlasElement decoded = AtlasBase.DecodeLine(AtlasBase.EncodeLine(elements[1]));
             Assert.Equal(new Rect(1, 1, 3, 2), decoded.position);
             Assert.Equal("b", AtlasBase.GetTextureName(AtlasBase.EncodeLine(decoded)));
