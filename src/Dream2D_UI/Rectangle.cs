@@ -19,8 +19,8 @@ public struct Rectangle
 
     public int xMax { get { return x + width; } }
     public int yMax { get { return y + height; } }
-    public Point position { get { return new Point(x, y); } set { x = value.x; y = value.y; } }
-    public Point size { get { return new Point(width, height); } set { width = value.x; height = value.y; } }
+    public Point position { get { return new Point(x, y); } }
+    public Point size { get { return new Point(width, height); } }
 
     #endregion
 

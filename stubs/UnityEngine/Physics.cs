@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled = true;
-
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
@@ -33,7 +31,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
 
         public Transform transform { get { return collider != null ? collider.transform : null; } }
@@ -48,7 +45,7 @@ namespace UnityEngine
                 foreach (GameObject go in Engine.liveObjects)
                 {
                     SphereCollider c = go.GetComponent<SphereCollider>();
-                    if (c != null && c.enabled && !go.m_destroyed) { yield return c; }
+                    if (c != null && !go.m_destroyed) { yield return c; }
                 }
             }
         }
@@ -80,7 +77,7 @@ namespace UnityEngine
                 float entry = Mathf.Max(0, along - (float)System.Math.Sqrt(r * r - d * d));
                 if (found && entry >= hitInfo.distance) { continue; }
                 found = true;
-                hitInfo = new RaycastHit { collider = c, distance = entry, point = start + (length > 0 ? direction * (entry / length) : Vector3.zero) };
+                hitInfo = new RaycastHit { collider = c, distance = entry };
             }
             return found;
         }

@@ -152,8 +152,6 @@ namespace UnityEngine
             if (x >= 0 && y >= 0 && x < m_width && y < m_height) { m_pixels[y * m_width + x] = color; }
         }
 
-        public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
-
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             Color[] block = new Color[blockWidth * blockHeight];
