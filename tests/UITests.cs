@@ -31,6 +31,15 @@ namespace InsideDebris.Tests
         }
 
         [Fact]
+        public void ARootElementLandsOnTheNearestPixel()
+        {
+            Game.Stage();
+            Dream2DTexture texture = Game.Element<Dream2DTexture>(Guide, "a");
+            texture.CreateInstance(new Rectangle(250, 40, 50, 25));
+            Assert.Equal(-979 / 2 + 250, texture.transform.position.x);
+        }
+
+        [Fact]
         public void AButtonAnswersTheMouseAndTouches()
         {
             Game.Stage();

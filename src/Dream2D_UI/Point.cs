@@ -10,7 +10,7 @@ public struct Point
     public int y;
 
     public Point(int x, int y) { this.x = x; this.y = y; }
-    public Point(float x, float y) { this.x = (int)x; this.y = (int)y; }
+    public Point(float x, float y) { this.x = Mathf.RoundToInt(x); this.y = Mathf.RoundToInt(y); }
 
     public static Point zero { get { return new Point(0, 0); } }
 
