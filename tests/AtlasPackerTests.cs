@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -75,16 +77,25 @@ namespace InsideDebris.Tests
             AssertPacked(list, 256, 2, atlasSize);
         }
 
+        // Method 0: the automatic pack, given a texture wider than its largest sheet.
         [Theory]
         [MemberData(nameof(Methods))]
+        [InlineData(0)]
         public void ASetThatDoesNotFitLeavesPositionsAndTurnsAlone(int method)
         {
             List<AtlasElement> list = Elements();
-            list.Add(new AtlasElement(new Texture2D(100, 100), "big", new Rect()));
+            list.Add(new AtlasElement(method == 0 ? new Texture2D(5000, 2) : new Texture2D(100, 100), "big", new Rect()));
             for (int i = 0; i < list.Count; i++) { list[i].position = new Rect(i, 2 * i, 3, 4); }
             Point atlasSize;
-            Atlas.PackTextures(ref list, method, 64, 0, out atlasSize);
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            int usedMethod, usedSize;
+            if (method == 0) { Atlas.PackTextures(ref list, out usedMethod, out usedSize, 0, out atlasSize); }
+            else { Atlas.PackTextures(ref list, method, 64, 0, out atlasSize); }
+            Console.SetOut(console);
 
+            Assert.Contains("textures don't fit", log.ToString());
             Assert.True(atlasSize == Point.zero);
             for (int i = 0; i < list.Count; i++)
             {

@@ -42,7 +42,7 @@ public static class Atlas
       }
     }
     elements.SetDefaultRotations();
-    usedSize = sizes[usedSize];
+    if (usedMethod != 0) { usedSize = sizes[usedSize]; }
 
     // Set atlas and return rects:
     rects = GetPackRects(ref elements, usedMethod, usedSize, spacing, out atlasSize);
