@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Dream2D.UI.Core;
 using UnityEngine;
 
@@ -35,6 +36,7 @@ public static class Program
             {
                 case "touch":
                 case "move":
+                    if (!HasNumbers(words, 2)) { goto default; }
                     finger = new Vector2(Number(words[1]), Number(words[2]));
                     Engine.Touch(finger, words[0] == "touch" ? TouchPhase.Began : TouchPhase.Moved);
                     Engine.Step();
@@ -44,6 +46,7 @@ public static class Program
                     Engine.Step();
                     break;
                 case "click":
+                    if (!HasNumbers(words, 2)) { goto default; }
                     Engine.Mouse(new Vector2(Number(words[1]), Number(words[2])));
                     Engine.MouseButton(0, true);
                     Engine.Step();
@@ -51,13 +54,15 @@ public static class Program
                     Engine.Step();
                     break;
                 case "key":
-                    KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+                    KeyCode key;
+                    if (words.Length < 2 || !Enum.TryParse(words[1], true, out key)) { goto default; }
                     Engine.Key(key, true);
                     Engine.Step();
                     Engine.Key(key, false);
                     Engine.Step();
                     break;
                 case "wait":
+                    if (!HasNumbers(words, 1)) { goto default; }
                     Engine.Run(Number(words[1]));
                     break;
                 case "dump":
@@ -75,6 +80,14 @@ public static class Program
     static float Number(string word)
     {
         return float.Parse(word, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Whether the words after the command hold the count of numbers it reads; a line that doesn't is skipped as unknown.
+    /// </summary>
+    static bool HasNumbers(string[] words, int count)
+    {
+        return words.Length > count && words.Skip(1).Take(count).All(word => float.TryParse(word, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _));
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ namespace InsideDebris.Tests
         {
             Game game = new Game();
             Assert.True(game.Layer<MenuUILayer>().Active);
-            game.Play("click 490 540; wait 0.3");
+            Assert.Contains("unknown command: key space", game.Play("key space; click 490 540; wait 0.3"));
             Assert.True(game.Layer<InfoUILayer>().Active);
             game.Play("key escape; wait 0.3; click 490 740; wait 0.3");
             ModeSelectionUILayer modeSelection = game.Layer<ModeSelectionUILayer>();
