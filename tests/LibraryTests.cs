@@ -56,6 +56,8 @@ namespace InsideDebris.Tests
             Assert.Equal("[Procedural]", mesh.name);
             Assert.Equal("[Procedural]", plane.GetComponent<Renderer>().sharedMaterial.name);
             Assert.Equal(new Vector3(-0.5f, 0, 1), Procedural.CreateProceduralPlaneMesh(Orientation.Horizontal, Positioning.MiddleDown).vertices[0]);
+            Assert.Equal(new[] { Vector3.zero, new Vector3(0, -1, 0), Vector3.right, new Vector3(1, -1, 0) }, Procedural.CreateProceduralPlaneMesh(Orientation.Vertical, Positioning.LeftUp).vertices);
+            Assert.Equal(new[] { Vector3.zero, Vector3.left, new Vector3(0, 0, -1), new Vector3(-1, 0, -1) }, Procedural.CreateProceduralPlaneMesh(Orientation.Horizontal, Positioning.RightUp).vertices);
             Mesh copy = Procedural.CopyMesh(mesh);
             Assert.NotSame(mesh, copy);
             Assert.Equal(mesh.vertices, copy.vertices);

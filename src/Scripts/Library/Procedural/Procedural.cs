@@ -40,10 +40,10 @@ namespace Talvolor
                 case Positioning.LeftUp:
                     mesh = CreateProceduralMesh(
                     new Vector3[] {
-                        o,
                         Vector3.zero,
-                        Vector3.right + o,
-                        Vector3.right},
+                        o * -1,
+                        Vector3.right,
+                        Vector3.right + o * -1},
                     new Vector2[] {
                         Vector2.up,
                         Vector2.zero,
@@ -70,10 +70,10 @@ namespace Talvolor
                 case Positioning.RightUp:
                     mesh = CreateProceduralMesh(
                     new Vector3[] {
-                        Vector3.right + o,
-                        Vector3.up,
-                        Vector3.right,
-                        Vector3.zero},
+                        Vector3.zero,
+                        Vector3.left,
+                        o * -1,
+                        Vector3.left + o * -1},
                     new Vector2[] {
                         Vector2.one,
                         Vector2.up,
@@ -171,7 +171,7 @@ namespace Talvolor
 
         public static Texture2D FilteredTexture(Texture2D original, Texture2D filter)
         {
-            var tex = new Texture2D(filter.width, filter.height);
+            var tex = new Texture2D(original.width, original.height);
             for (int y = 0; y < original.height; y++)
             {
                 for (int x = 0; x < original.width; x++)
