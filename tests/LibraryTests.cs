@@ -111,6 +111,17 @@ namespace InsideDebris.Tests
             List<Transform> list = root.GetChildrenList();
             list.ArrangeByName(Unity.ArrangeType.ByString);
             Assert.Equal(new[] { item2, item10, other }, list);
+            list.ArrangeByName(Unity.ArrangeType.ByNumber);
+            Assert.Equal(new[] { item2, other, item10 }, list);
+            List<Transform> keyed = new[] { "2_10", "2_3", "10_1" }.Select(n => new GameObject(n).transform).ToList();
+            keyed.ArrangeByName(Unity.ArrangeType.ByString, "_");
+            Assert.Equal(new[] { "10_1", "2_3", "2_10" }, keyed.Select(t => t.name));
+            keyed.ArrangeByName(Unity.ArrangeType.ByNumber, "_");
+            Assert.Equal(new[] { "2_3", "2_10", "10_1" }, keyed.Select(t => t.name));
+            Transform scaled = new GameObject("scaled").transform, child = new GameObject("child").transform;
+            scaled.position = new Vector3(10, 0, 0); scaled.localScale = Vector3.one * 2;
+            child.gameObject.Setup(Vector3.right, Quaternion.identity, Vector3.one, scaled, Space.Self);
+            Assert.Equal((Vector3.right, Vector3.one, new Vector3(12, 0, 0)), (child.localPosition, child.localScale, child.position));
 
             Assert.Equal(1, new[] { Vector3.zero, new Vector3(5, 5, 0), new Vector3(9, 9, 9) }.GetNearestPointIndex(new Vector3(4, 4, 0)));
             Assert.Equal(5f, new Vector3(3, 4, 0).GetDistance(Vector3.zero));

@@ -177,6 +177,7 @@ namespace Talvolor
         /// <param name="gameObject">Game object.</param>
         public static GameObject Setup(this GameObject gameObject, Vector3 position, Quaternion rotation, Vector3 localScale, Transform parent, Space spaceRelation)
         {
+            gameObject.transform.parent = parent;
             if (spaceRelation == Space.World)
             {
                 gameObject.transform.position = position;
@@ -188,7 +189,6 @@ namespace Talvolor
                 gameObject.transform.localRotation = rotation;
             }
             gameObject.transform.localScale = localScale;
-            gameObject.transform.parent = parent;
             return gameObject;
         }
         #endregion
@@ -211,10 +211,10 @@ namespace Talvolor
             var arranged = arrangeType == ArrangeType.ByString ? // Check if sort should be done by string or number
                 (string.IsNullOrEmpty(key) ? // Check is key string is provided, if none use first numeric and string values
                 list.OrderBy(i => i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0)))).ToList() : // Arrange by string, then rearrange result by int
-                list.OrderBy(i => i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOf(key), 0))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOf(key), 0)))).ToList()) : // Arrange by string, then rearrange result by int
+                list.OrderBy(i => i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOf(key), 0))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOf(key), 0) + key.Length))).ToList()) : // Arrange by string, then rearrange result by int
                 (string.IsNullOrEmpty(key) ? // Check is key string is provided, if none use these index to compare for int
-                list.OrderBy(i => int.Parse(i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0)))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0)))).ToList() :
-                list.OrderBy(i => int.Parse(i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOf(key), 0)))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOf(key), 0)))).ToList());
+                list.OrderBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0)))).ThenBy(i => i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOfAny("0123456789".ToCharArray()), 0))).ToList() :
+                list.OrderBy(i => int.Parse(i.name.Substring(0, UnityEngine.Mathf.Max(i.name.IndexOf(key), 0)))).ThenBy(i => int.Parse(i.name.Substring(UnityEngine.Mathf.Max(i.name.IndexOf(key), 0) + key.Length))).ToList());
             list.Clear();
             list.AddRange(arranged);
         }
