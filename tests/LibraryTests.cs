@@ -151,6 +151,7 @@ namespace InsideDebris.Tests
             List<String> names = new[] { "img10.png", "img2.png", "img1.png", "a9" }.Select(String.Create).ToList();
             names.Sort(new AlphanumComparator<String>());
             Assert.Equal(new[] { "a9", "img1.png", "img2.png", "img10.png" }, names.Select(n => n.Value));
+            Assert.True(new AlphanumComparator<String>().Compare(String.Create("log20240101123045"), String.Create("log9")) > 0);
         }
 
         static IEnumerator Wait(Coroutine wait, List<float> done)
