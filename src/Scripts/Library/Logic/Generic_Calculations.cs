@@ -95,7 +95,7 @@ namespace Talvolor
         /// <returns><c>true</c>, if boolean was randomed, <c>false</c> otherwise.</returns>
         public static bool RandomBoolean()
         {
-            return Random.Range(0, 101) > 50;
+            return Random.Range(1, 101) > 50;
         }
         #endregion
 
