@@ -110,6 +110,11 @@ namespace InsideDebris.Tests
             float x = texture.transform.position.x;
             group.position = new Point(150, 100);
             Near(x + 50, texture.transform.position.x);
+            texture.SetHide(true);
+            texture.position = new Point(10, 0);
+            Assert.False(texture.transform.GetComponent<Renderer>().enabled);
+            texture.SetHide(false);
+            Near(50, Game.MeshOf(texture).vertices[1].x);
 
             group.depth = 5;
             Assert.Equal(5, texture.depth);

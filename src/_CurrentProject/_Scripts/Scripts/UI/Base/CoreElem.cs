@@ -543,6 +543,9 @@ namespace Dream2D.UI.Core
 				}
 			}
 
+			// a hidden element stays hidden, with its mesh ready for when it shows
+			renderer.enabled = renderer.enabled && !hidden;
+
 			// final mesh settings
 			m_filter.mesh.triangles = new int[] { 0, 1, 2, 1, 3, 2 };
 			m_filter.mesh.RecalculateNormals();
