@@ -159,14 +159,14 @@ namespace InsideDebris.Tests
             string[] glyphs = { " --a-- x-0-x y-0-y w-10-w h-20-h r-0-r xx-1-xx yy-2-yy aa-12-aa ", " --space-- x-10-x y-0-y w-4-w h-20-h r-0-r xx-0-xx yy-0-yy aa-6-aa " };
             Dream2DFont font = Dream2DFont.CreateFont(glyphs, glyphs.Length, new Texture2D(64, 64), new GlyphDecoderTypeA());
             Dream2DText text = new Dream2DText();
-            Scene.Set(text, "m_font", font);
+            text.font = font;
             Scene.Set(text, "m_material", new Material(Dream2DUI.uiShader) { mainTexture = font.map });
-            Scene.Set(text, "m_xSpacing", 2);
-            Scene.Set(text, "m_spaceCharWidth", 3);
+            text.xSpacing = 2;
+            text.spaceCharWidth = 3;
+            text.text = "a a";
             text.CreateInstance(new Rectangle(100, 100, 300, 40));
 
-            text.text = "a a";
-            Assert.Equal(12 + 2 + 3 + 6 + 2 + 12 + 2, text.fullWidth);
+            Assert.Equal(12 + 2 + 3 + 12 + 2, text.fullWidth);
             Mesh mesh = Game.MeshOf(text);
             Assert.Equal(8, mesh.vertexCount);
             Near(1, mesh.vertices[0].x);
@@ -176,6 +176,14 @@ namespace InsideDebris.Tests
             text.centered = true;
             text.xSpacing = 0;
             Near(1 - text.fullWidth / 2, Game.MeshOf(text).vertices[0].x);
+            text.text = "a\\ta\\naa";
+            Assert.Equal(12 + 50 + 12, text.fullWidth);
+            Near(1 - 37, Game.MeshOf(text).vertices[0].x);
+
+            text.DestroyInstance();
+            Engine.Step();
+            text.CreateInstance(new Rectangle(100, 100, 300, 40));
+            Assert.Equal(12 + 50 + 12, text.fullWidth);
         }
 
         [Fact]

@@ -38,13 +38,13 @@ public class Dream2DText : Dream2DElement
 
     #region Get/Set params.
 
-    public string text { get { if (m_element == null) { return m_text; } return m_element.text; } set { if (m_element == null) { return; } if (m_element.text == value) return; m_element.text = value; } }
-    public int yBase { get { return m_yBase; } set { if (m_element.yBase == value) { return; } if (m_yBase != value) { m_yBase = value; } m_element.yBase = m_yBase; } }
-    public int spaceCharWidth { get { return m_spaceCharWidth; } set { if (m_element.spaceCharWidth == value) { return; } if(m_spaceCharWidth != value) { m_spaceCharWidth = value; } m_element.spaceCharWidth = m_spaceCharWidth; } }
-    public int ySpacing { get { return m_ySpacing; } set { if (m_element.ySpacing == value) { return; } if (m_ySpacing != value) { m_ySpacing = value; } m_element.ySpacing = m_ySpacing; } }
-    public int xSpacing { get { return m_xSpacing; } set { if (m_element.xSpacing == value) { return; } if (m_xSpacing != value) { m_xSpacing = value; } m_element.xSpacing = m_xSpacing; } }
+    public string text { get { if (m_element == null) { return m_text; } return m_element.text; } set { m_text = value; if (m_element == null) { return; } if (m_element.text == value) return; m_element.text = value; } }
+    public int yBase { get { return m_yBase; } set { if (m_element == null) { m_yBase = value; return; } if (m_element.yBase == value) { return; } if (m_yBase != value) { m_yBase = value; } m_element.yBase = m_yBase; } }
+    public int spaceCharWidth { get { return m_spaceCharWidth; } set { if (m_element == null) { m_spaceCharWidth = value; return; } if (m_element.spaceCharWidth == value) { return; } if(m_spaceCharWidth != value) { m_spaceCharWidth = value; } m_element.spaceCharWidth = m_spaceCharWidth; } }
+    public int ySpacing { get { return m_ySpacing; } set { if (m_element == null) { m_ySpacing = value; return; } if (m_element.ySpacing == value) { return; } if (m_ySpacing != value) { m_ySpacing = value; } m_element.ySpacing = m_ySpacing; } }
+    public int xSpacing { get { return m_xSpacing; } set { if (m_element == null) { m_xSpacing = value; return; } if (m_element.xSpacing == value) { return; } if (m_xSpacing != value) { m_xSpacing = value; } m_element.xSpacing = m_xSpacing; } }
     public int fullWidth { get { return m_element.fullWidth; } }
-    public Dream2DFont font { get { return m_font; } set { if (m_font == value) { return; } m_font = value; m_element.font = value; } }
+    public Dream2DFont font { get { return m_font; } set { if (m_font == value) { return; } m_font = value; if (m_element == null) { return; } m_element.font = value; } }
 
     #endregion
 

@@ -250,11 +250,9 @@ namespace Dream2D.UI.Core
 
 			for (int i = 0; i < len; i++)
 			{
-				Dream2DGlyph g = font.GetGlyph(m_text[i] + string.Empty);
+				advance = 0;
 
-				advance = g.xAdvance;
-
-				if (i + 1 < len && m_text[i] == '\\')
+				if (i + 1 < len && m_text[i] == '\\' && (m_text[i + 1] == 'n' || m_text[i + 1] == 't'))
 				{
 					if (m_text[i + 1] == 'n')
 					{
@@ -265,13 +263,21 @@ namespace Dream2D.UI.Core
 					{
 						xPos += tabSize;
 					}
+
+					i++;
 				}
 				else if (m_text[i] == ' ')
 				{
 					xPos += m_spaceCharWidth;
 				}
+				else
+				{
+					Dream2DGlyph g = font.GetGlyph(m_text[i] + string.Empty);
 
-				xPos += advance + xSpacing;
+					advance = g.xAdvance + xSpacing;
+				}
+
+				xPos += advance;
 
 				if (xPos > endSum)
 				{
@@ -361,6 +367,11 @@ namespace Dream2D.UI.Core
 			}
 
 			m_filter.mesh.CombineMeshes(combineInstance);
+
+			for (int i = 0; i < len; i++)
+			{
+				GameObject.Destroy(combineInstance[i].mesh);
+			}
 
 			m_filter.mesh.RecalculateNormals();
 			m_filter.mesh.RecalculateBounds();
