@@ -191,6 +191,8 @@ namespace InsideDebris.Tests
         {
             Game.Stage(1958, 2560);
             Assert.Equal(new Vector2(100, 50), Dream2DUI.OriginSizeToCurrent(new Vector2(50, 25)));
+            Assert.Equal(new Vector2(50, 25), Dream2DUI.OriginSizeToCurrent(new Vector2(1958, 2560), new Vector2(50, 25)));
+            Assert.Equal(new Vector2(10, 40), Dream2DUI.OriginPositionToCurrent(new Vector2(979, 2560), new Vector2(10, 20)));
             Assert.Equal(new Point(-979 + 10, 1280 - 20), Dream2DUI.ScreenToWorldPoint(new Point(10, 20)));
             Dream2DTexture texture = Game.Element<Dream2DTexture>(Guide, "a");
             texture.CreateInstance(new Rectangle(10, 20, 50, 25));

@@ -50,7 +50,7 @@ public class Dream2DUI
     public static float highestProportion { get { float xResolutionProportion = screenWidthProportion; float yResolutionProportion = screenHeightProportion; return xResolutionProportion > yResolutionProportion ? xResolutionProportion : yResolutionProportion; } }
 
 
-    public static bool isOriginScreenWidthMinSide { get { return originResolution.x > originResolution.y; } }
+    public static bool isOriginScreenWidthMinSide { get { return originResolution.y > originResolution.x; } }
     public static bool isScreenWidthMinSide { get { return Screen.height > Screen.width; } }
 
     public static Shader uiShader { get { Shader s = Shader.Find("GUI/UI Element"); if (!s) { s = Shader.Find("Unlit/Transparent"); } return s; } }
@@ -90,8 +90,9 @@ public class Dream2DUI
     public static Vector2 OriginPositionToCurrent(Vector2 originResolution, Vector2 position)
     {
         if (originResolution.x <= 0 || originResolution.y <= 0) { return position; }
-        position.x *= lowestProportion;
-        position.y *= highestProportion;
+        float xProportion = Screen.width / originResolution.x, yProportion = Screen.height / originResolution.y;
+        position.x *= Mathf.Min(xProportion, yProportion);
+        position.y *= Mathf.Max(xProportion, yProportion);
         return position;
     }
     /// <summary>
@@ -108,8 +109,9 @@ public class Dream2DUI
     public static Vector2 OriginSizeToCurrent(Vector2 originResolution, Vector2 size)
     {
         if (originResolution.x <= 0 || originResolution.y <= 0) { return size; }
-        size.x *= lowestProportion;
-        size.y *= lowestProportion;
+        float proportion = Mathf.Min(Screen.width / originResolution.x, Screen.height / originResolution.y);
+        size.x *= proportion;
+        size.y *= proportion;
         return size;
     }
     /// <summary>
@@ -126,10 +128,11 @@ public class Dream2DUI
     public static Rect OriginRectangleToCurrent(Vector2 originResolution, Rect rectangle)
     {
         if (originResolution.x <= 0 || originResolution.y <= 0) { return rectangle; }
-        rectangle.x *= lowestProportion;
-        rectangle.y *= highestProportion;
-        rectangle.width *= lowestProportion;
-        rectangle.height *= lowestProportion;
+        float xProportion = Screen.width / originResolution.x, yProportion = Screen.height / originResolution.y;
+        rectangle.x *= Mathf.Min(xProportion, yProportion);
+        rectangle.y *= Mathf.Max(xProportion, yProportion);
+        rectangle.width *= Mathf.Min(xProportion, yProportion);
+        rectangle.height *= Mathf.Min(xProportion, yProportion);
         return rectangle;
     }
 }
