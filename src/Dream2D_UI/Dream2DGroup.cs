@@ -37,7 +37,7 @@ public class Dream2DGroup : Dream2DElement, ICoreParent
             int result = this.m_depth;
             for (int i = 0; i < m_elements.Count; i++)
             {
-                if (m_elements[i].depth + this.m_depth < result)
+                if (m_elements[i].depth + this.m_depth > result)
                 {
                     result = m_elements[i].depth + this.m_depth;
                 }
@@ -53,7 +53,7 @@ public class Dream2DGroup : Dream2DElement, ICoreParent
             int result = this.m_depth;
             for (int i = 0; i < m_elements.Count; i++)
             {
-                if (m_elements[i].depth + this.m_depth > result)
+                if (m_elements[i].depth + this.m_depth < result)
                 {
                     result = m_elements[i].depth + this.m_depth;
                 }

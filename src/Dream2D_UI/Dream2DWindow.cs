@@ -31,7 +31,7 @@ public class Dream2DWindow : Dream2DTexture, ICoreParent
             int result = this.m_depth;
             for (int i = 0; i < m_elements.Count; i++)
             {
-                if (m_elements[i].depth + this.m_depth < result)
+                if (m_elements[i].depth + this.m_depth > result)
                 {
                     result = m_elements[i].depth + this.m_depth;
                 }
@@ -47,7 +47,7 @@ public class Dream2DWindow : Dream2DTexture, ICoreParent
             int result = this.m_depth;
             for (int i = 0; i < m_elements.Count; i++)
             {
-                if (m_elements[i].depth + this.m_depth > result)
+                if (m_elements[i].depth + this.m_depth < result)
                 {
                     result = m_elements[i].depth + this.m_depth;
                 }
