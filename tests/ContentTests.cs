@@ -97,10 +97,31 @@ namespace InsideDebris.Tests
             animator.StopAnimation();
             Engine.Step();
             Assert.Equal("backTrue", ended[1]);
+            animator.PlayAnimation("walk");
+            Engine.Run(0.1f);
+            animator.PlayAnimation("walk", true, (name, canceled) => ended.Add("again" + canceled));
+            Engine.Run(0.25f);
+            Assert.True(animator.isPlaying);
+            Engine.Run(0.1f);
+            Assert.Equal(new[] { "walkFalse", "backTrue", "againFalse" }, ended);
 
-            SpriteAnimator copy = animator.CopyTo(new GameObject("copy"));
+            walk.positioning = Positioning.MiddleCenter;
+            SpriteAnimator copy = animator.CopyTo(Sprite(new Texture2D(40, 40)));
             Assert.Equal(new[] { "walk", "back" }, copy.animations.ConvertAll(a => a.name));
             Assert.NotSame(walk, copy.animations[0]);
+            Engine.Step();
+            Assert.Equal(new Vector3(-5, 10, 0), copy.filter.mesh.vertices[0]);
+            Engine.Run(0.25f);
+            Assert.Equal(new Vector3(-10, 5, 0), copy.filter.mesh.vertices[0]);
+            Assert.Equal(new Vector3(10, -5, 0), copy.filter.mesh.vertices[3]);
+
+            // Destroying the animator, as deactivating its game object, calls OnDisable and then ends its coroutines.
+            animator.PlayAnimation("walk");
+            Engine.Run(0.15f);
+            UnityEngine.Object.Destroy(animator);
+            Engine.Run(0.05f);
+            animator.PlayAnimation("walk");
+            Assert.Equal(0f, animator.filter.mesh.uv[0].x);
         }
 
         [Fact]

@@ -54,6 +54,8 @@ public class SpriteAnimation
 
   private bool canceled;
 
+  private int runs;
+
 
   public SpriteAnimation() : this("animation")
   {
@@ -186,7 +188,7 @@ public class SpriteAnimation
     set { m_OnAnimationEnd = value; }
   }
 
-  public bool isPlaying { get { return started; } }
+  public bool isPlaying { get { return started && !canceled; } }
 
   
   //Public Functions:
@@ -207,14 +209,15 @@ public class SpriteAnimation
   //Private Functions:
   private IEnumerator GetEnumerator(SpriteAnimator animator)
   {
+    int run = ++runs;
     started = true;
     canceled = false;
-    while (!canceled)
+    while (!canceled && run == runs)
     {
       float delta = 0; int prevIndex = -1, currIndex = 0;
       if (!inverted)
       {
-        while (delta < frames && !canceled)
+        while (delta < frames && !canceled && run == runs)
         {
           currIndex = (int)delta;
           if (prevIndex != currIndex)
@@ -227,7 +230,7 @@ public class SpriteAnimation
       else
       {
         delta = frames - 1; prevIndex = (int)delta + 1; currIndex = (int)delta;
-        while ((int)delta >= 0 && !canceled)
+        while ((int)delta >= 0 && !canceled && run == runs)
         {
           currIndex = (int)delta;
           if (prevIndex != currIndex)
@@ -240,6 +243,7 @@ public class SpriteAnimation
       if (!loop) { break; }
     }
 
+    if (run != runs) { yield break; }
     if (OnAnimationEnd != null) { OnAnimationEnd(name, canceled); }
 
     started = false;
@@ -259,7 +263,7 @@ public class SpriteAnimation
     bool coordsRotated = GetCoordsRotated(frameIndex);
 
     if (mesh == null) { mesh = filter.mesh = new Mesh(); }
-    Vector2 offset = PositioningOffset(m_positioning, size);
+    Vector2 offset = PositioningOffset(m_positioning, coordsRotated ? new Point(size.y, size.x) : size);
     if (!coordsRotated)
     {
       mesh.vertices = new Vector3[] 
@@ -282,9 +286,9 @@ public class SpriteAnimation
     {
       mesh.vertices = new Vector3[] 
       { 
-        new Vector3( offset.y         , offset.x         , 0), 
-        new Vector3( size.y + offset.y, offset.x         , 0),
-        new Vector3( offset.y         , -size.x + offset.y, 0), 
+        new Vector3( offset.x         , offset.y          , 0), 
+        new Vector3( size.y + offset.x, offset.y          , 0),
+        new Vector3( offset.x         , -size.x + offset.y, 0), 
         new Vector3( size.y + offset.x, -size.x + offset.y, 0)
       };
 
@@ -374,7 +378,11 @@ public class SpriteAnimation
       m_inverted = this.m_inverted,
       m_animationSheetGuide = this.m_animationSheetGuide,
       m_sheetWidth = this.m_sheetWidth,
-      m_sheetHeight = this.m_sheetHeight
+      m_sheetHeight = this.m_sheetHeight,
+      m_positioning = this.m_positioning,
+      coordsList = this.coordsList,
+      coordsRawList = this.coordsRawList,
+      coordsListRotated = this.coordsListRotated
     };
   }
 

@@ -114,6 +114,8 @@ public class SpriteAnimator : MonoBehaviour
   {
     SpriteAnimator animator = target.AddComponent<SpriteAnimator>();
     animator.autoAnimate = this.autoAnimate;
+    animator.resScalable = this.resScalable;
+    animator.filter = target.GetComponent<MeshFilter>();
     animator.m_animations = new List<SpriteAnimation>();
     for (int i = 0; i < animationsCount; i++)
     {

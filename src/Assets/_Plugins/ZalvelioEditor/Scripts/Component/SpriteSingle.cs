@@ -91,7 +91,7 @@ public class SpriteSingle : MonoBehaviour
       size = (Point)Dream2DUI.OriginSizeToCurrent(size);
     }
 
-    Vector2 offset = SpriteAnimation.PositioningOffset(m_positioning, size);
+    Vector2 offset = SpriteAnimation.PositioningOffset(m_positioning, coordsRotated ? new Point(size.y, size.x) : size);
     if (!coordsRotated)
     {
       mesh.vertices = new Vector3[] 
@@ -114,9 +114,9 @@ public class SpriteSingle : MonoBehaviour
     {
       mesh.vertices = new Vector3[] 
       { 
-        new Vector3( offset.y         , offset.x         , 0), 
-        new Vector3( size.y + offset.y, offset.x         , 0),
-        new Vector3( offset.y         , -size.x + offset.y, 0), 
+        new Vector3( offset.x         , offset.y          , 0), 
+        new Vector3( size.y + offset.x, offset.y          , 0),
+        new Vector3( offset.x         , -size.x + offset.y, 0), 
         new Vector3( size.y + offset.x, -size.x + offset.y, 0)
       };
 
