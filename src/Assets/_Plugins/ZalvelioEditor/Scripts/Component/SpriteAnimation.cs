@@ -128,6 +128,7 @@ public class SpriteAnimation
     {
       if (m_startFrom == value) { return; }
       m_startFrom = value;
+      RecalculateCoords();
     }
   }
 
@@ -169,6 +170,7 @@ public class SpriteAnimation
     {
       if (m_sheetWidth == value) { return; }
       m_sheetWidth = value;
+      RecalculateCoords();
     }
   }
 
@@ -179,6 +181,7 @@ public class SpriteAnimation
     {
       if (m_sheetHeight == value) { return; }
       m_sheetHeight = value;
+      RecalculateCoords();
     }
   }
 

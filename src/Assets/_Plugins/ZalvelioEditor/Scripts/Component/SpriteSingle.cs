@@ -29,6 +29,7 @@ public class SpriteSingle : MonoBehaviour
     {
       if (m_positioning == value) { return; }
       m_positioning = value;
+      RecalculateCoords();
     }
   }
 

@@ -75,6 +75,7 @@ public sealed class AtlasElement
   {
     m_texture.SetPixels(pixels);
     m_texture.Apply();
+    Atlas.DestroyTexture(m_rotatedTexture);
     CreateRotatedTexture();
   }
 
