@@ -93,7 +93,7 @@ namespace UnityEngine
             destroyQueue.Add(obj);
         }
 
-        private static void DestroyNow(Object obj)
+        internal static void DestroyNow(Object obj)
         {
             if (obj.m_destroyed) { return; }
             GameObject go = obj as GameObject;

@@ -27,6 +27,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
 
+        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+
         public static void DontDestroyOnLoad(Object target) { }
 
         public static Object Instantiate(Object original)

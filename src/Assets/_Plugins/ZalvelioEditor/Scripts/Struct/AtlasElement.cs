@@ -75,7 +75,6 @@ public sealed class AtlasElement
   {
     m_texture.SetPixels(pixels);
     m_texture.Apply();
-    Atlas.DestroyTexture(m_rotatedTexture);
     CreateRotatedTexture();
   }
 
@@ -98,6 +97,7 @@ public sealed class AtlasElement
   {
     if (m_texture)
     {
+      if (m_rotatedTexture) { Object.DestroyImmediate(m_rotatedTexture); }
       m_rotatedTexture = new Texture2D(m_texture.height, m_texture.width);
       for (int x = 0; x < m_texture.height; x++)
       {
