@@ -129,10 +129,11 @@ public class Dream2DUI
     {
         if (originResolution.x <= 0 || originResolution.y <= 0) { return rectangle; }
         float xProportion = Screen.width / originResolution.x, yProportion = Screen.height / originResolution.y;
-        rectangle.x *= Mathf.Min(xProportion, yProportion);
+        float lowest = Mathf.Min(xProportion, yProportion);
+        rectangle.x *= lowest;
         rectangle.y *= Mathf.Max(xProportion, yProportion);
-        rectangle.width *= Mathf.Min(xProportion, yProportion);
-        rectangle.height *= Mathf.Min(xProportion, yProportion);
+        rectangle.width *= lowest;
+        rectangle.height *= lowest;
         return rectangle;
     }
 }
