@@ -12,15 +12,9 @@ public class GameplayUILayer : UILayerContainer
 	public SRectangle timeTextRect;
 
 	//Powers
-	public bool generator;
+	public bool generatorActive;
 	public bool slowTimeActive;
 	public int linksActive;
-
-	public bool generatorActive
-	{
-		get { return generator; }
-		set { generator = value; }
-	}
 
 	//Mode
 	int seconds;
@@ -75,7 +69,7 @@ public class GameplayUILayer : UILayerContainer
 	{
 		m_points = 0;
 		m_secondsLeft = seconds;
-		generator = false;
+		generatorActive = false;
 		slowTimeActive = false;
 		Time.timeScale = 1;
 		linksActive = 0;

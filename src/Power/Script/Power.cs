@@ -45,7 +45,7 @@ public class Power : ObjectBehaviour {
 				
 				if (collider.bounds.Contains(touchPosition) && touch.phase == TouchPhase.Began && GameplayUILayer.Instance.generatorActive)
 				{
-					GameplayUILayer.Instance.generator = false;
+					GameplayUILayer.Instance.generatorActive = false;
 					Trigger();
 				}
 			}

@@ -23,7 +23,7 @@ public class PowerGenerator : Power {
 
 		InvokeAction(1f, GameplayUILayer.IsPaused, ()=>
 		{
-			GameplayUILayer.Instance.generator = true;
+			GameplayUILayer.Instance.generatorActive = true;
 			DestroyObject();
 		});
 		
