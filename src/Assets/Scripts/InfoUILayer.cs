@@ -35,7 +35,7 @@ public class InfoUILayer : UILayerContainer
 		buttons[(int)ButtonsIDs.PREVIOUS].CreateInstance(prevButtonRect);
 		buttons[(int)ButtonsIDs.NEXT].CreateInstance(nextButtonRect);
 		
-		groups[0].CreateInstance(groupRect);
+		groups[(int)GroupIDs.GENERIC].CreateInstance(groupRect);
 		
 		//OBJECTS
 		InstantiatePrefab(0);
@@ -47,7 +47,7 @@ public class InfoUILayer : UILayerContainer
 		buttons[(int)ButtonsIDs.PREVIOUS].SetHide(true);
 		buttons[(int)ButtonsIDs.NEXT].onPressedLeft = OnNextButton;
 
-		groups[(int)GroupIDs.GENERIC].AddElement(textures[0]);
+		groups[(int)GroupIDs.GENERIC].AddElement(textures[(int)TextureIDs.CREDITS]);
 		
 		var position = groups[(int)GroupIDs.GENERIC].position;
 		position.x = (int)(Dream2DUI.originResolution.x * 0.5f - groupRect.width * 0.5f);

@@ -25,18 +25,18 @@ public class ModeSelectionUILayer : UILayerContainer {
 		get { return m_selectedTimer; }
 		set {
 			if (m_selectedTimer == value) { return; }
-			if (value < 0) { value = 5 + value; }
+			if (value < 0) { value = timers.Length + value; }
 
-			textures[(m_selectedTimer % 5)+3].SetHide(true);
+			textures[(m_selectedTimer % timers.Length)+3].SetHide(true);
 			m_selectedTimer = value;
-			textures[(m_selectedTimer % 5)+3].SetHide(false);
+			textures[(m_selectedTimer % timers.Length)+3].SetHide(false);
 		}
 	}
 	int SelectedSeconds {
-		get { return timers[m_selectedTimer % 5]; }
+		get { return timers[m_selectedTimer % timers.Length]; }
 	}
 	float PercSeconds {
-		get { return percSeconds[m_selectedTimer % 5]; }
+		get { return percSeconds[m_selectedTimer % timers.Length]; }
 	}
 
 	int m_selectedLink;
@@ -44,19 +44,19 @@ public class ModeSelectionUILayer : UILayerContainer {
 		get { return m_selectedLink; }
 		set {
 			if (m_selectedLink == value) { return; }
-			if (value < 0) { value = 3 + value; }
+			if (value < 0) { value = links.Length + value; }
 			
-			textures[(m_selectedLink % 3)+8].SetHide(true);
+			textures[(m_selectedLink % links.Length)+8].SetHide(true);
 			m_selectedLink = value;
-			textures[(m_selectedLink % 3)+8].SetHide(false);
+			textures[(m_selectedLink % links.Length)+8].SetHide(false);
 		}
 	}
 
 	public int SelectedLinks {
-		get { return links[m_selectedLink % 3]; }
+		get { return links[m_selectedLink % links.Length]; }
 	}
 	float PercLinks {
-		get {  return percLinks[m_selectedLink % 3]; }
+		get {  return percLinks[m_selectedLink % links.Length]; }
 	}
 
 	//Points to be calculated later in game.
@@ -185,7 +185,7 @@ public class ModeSelectionUILayer : UILayerContainer {
 
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
-			UILayerManager.LoadLayer(0);
+			UILayerManager.LoadLayer((int)LayerIDs.MENU);
 		}
 	}
 
@@ -198,7 +198,7 @@ public class ModeSelectionUILayer : UILayerContainer {
 		ButtonDelay(()=> 
 		            {
 			buttons[0].atlasPart = "button-back-normal";
-			UILayerManager.LoadLayer(0);
+			UILayerManager.LoadLayer((int)LayerIDs.MENU);
 		});
 	}
 
@@ -209,7 +209,7 @@ public class ModeSelectionUILayer : UILayerContainer {
 		            {
 			buttons[1].atlasPart = "button-next-normal";
 			UILayerManager.GetLayer<GameplayUILayer>().SetMode(SelectedSeconds, SelectedLinks, PercSeconds, PercLinks);
-			UILayerManager.LoadLayer(3);
+			UILayerManager.LoadLayer((int)LayerIDs.GAMEPLAY);
 		});
 	}
 
