@@ -134,7 +134,7 @@ public class Dream2DGlyph
 
     #region get/set properties
 
-    public Rect uvNormalized { get { return new Rect((float)x / (float)mapWidth, 1f - ((float)height / (float)mapHeight) - ((float)y / (float)mapHeight), (float)width / (float)mapWidth, (float)height / (float)mapHeight); } }
+    public Rect uvNormalized { get { return new Rect((float)x / mapWidth, 1f - (float)height / mapHeight - (float)y / mapHeight, (float)width / mapWidth, (float)height / mapHeight); } }
     public Rect uvRaw { get { return new Rect(x, y, width, height); } }
 
     #endregion

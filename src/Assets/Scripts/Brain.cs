@@ -34,7 +34,7 @@ public class Brain : ObjectBehaviour
 			if (Input.touchCount > 0)
 			{
 				touch = Input.touches[0];
-				var touchPosition = Camera.main.ScreenToWorldPoint((Vector3)touch.position);
+				var touchPosition = Camera.main.ScreenToWorldPoint(touch.position);
 				touchPosition.z = -50;
 				
 				if (collider.bounds.Contains(touchPosition))
@@ -42,12 +42,12 @@ public class Brain : ObjectBehaviour
 					if (touch.phase == TouchPhase.Began)
 					{
 						GameplayUILayer.Instance.generatorActive = false;
-						BrainManager.RegisterBrain(new BrainManager.CollectPointsAction(CollectPoints), new BrainManager.RemoveBrainAction(Deactivate), new BrainManager.GetBrainTransformAction(GetTransform), true, (target) => { Activate(target); });
+						BrainManager.RegisterBrain(CollectPoints, Deactivate, GetTransform, true, Activate);
 					}
 					else
 					{
 						if (!added)
-							BrainManager.RegisterBrain(new BrainManager.CollectPointsAction(CollectPoints), new BrainManager.RemoveBrainAction(Deactivate), new BrainManager.GetBrainTransformAction(GetTransform), false, (target) => { Activate(target); });
+							BrainManager.RegisterBrain(CollectPoints, Deactivate, GetTransform, false, Activate);
 					}
 				}
 			}
@@ -103,11 +103,11 @@ public class Brain : ObjectBehaviour
 		lightning1Transform.up = (target.position - lightning1Transform.position).normalized;
 		lightning2.transform.rotation = lightning1Transform.rotation;
 		
-		var v = (float)lightning1.nodes / lightning1.dis;
+		var nodesPerDistance = (float)lightning1.nodes / lightning1.dis;
 		
 		lightning1.dis = (int)Vector3.Distance(lightning1Transform.position, target.position);
 		lightning2.dis = lightning1.dis;
-		lightning1.nodes = (int)(v * lightning1.dis);
+		lightning1.nodes = (int)(nodesPerDistance * lightning1.dis);
 		lightning2.nodes = lightning1.nodes;
 		
 		lightning1.enabled = true;

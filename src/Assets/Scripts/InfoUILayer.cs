@@ -55,9 +55,8 @@ public class InfoUILayer : UILayerContainer
 		groupRect.x = position.x;
 		groups[(int)GroupIDs.GENERIC].position = position;
 		
-		var propVar = Dream2DUI.highestProportion;
-		var inst0_tranform = instantiatedObjects[0].transform;
-		inst0_tranform.localScale = new Vector3(Dream2DUI.originResolution.x * propVar, Dream2DUI.originResolution.y * propVar, 1);
+		var proportion = Dream2DUI.highestProportion;
+		instantiatedObjects[0].transform.localScale = new Vector3(Dream2DUI.originResolution.x * proportion, Dream2DUI.originResolution.y * proportion, 1);
 		
 		this.currentTut = 0;
 		this.tutorialMaterial.mainTexture = this.tutorialTextures[currentTut];

@@ -160,8 +160,7 @@ public class ModeSelectionUILayer : UILayerContainer {
 		windows[1].AddElements(new Dream2DElement[] { textures[8], textures[9], textures[10] });
 
 		//Enlarging if aspect ratio is less than 3:2
-		float prop = Dream2DUI.highestProportion;
-		instantiatedObjects[0].transform.localScale *= prop;
+		instantiatedObjects[0].transform.localScale *= Dream2DUI.highestProportion;
 
 		//Initialize important stuff
 		m_selectedTimer = 0;

@@ -29,16 +29,16 @@ public static class Atlas
       {
         //Get rects:
         elements.SetDefaultRotations();
-        Point tPoint;
-        rects = GetPackRects(ref elements, i, sizes[j], spacing, out tPoint);
+        Point packedSize;
+        rects = GetPackRects(ref elements, i, sizes[j], spacing, out packedSize);
 
         //Get info:
         if (rects == null) { continue; }
-        float tInt = SizeMagnitude(tPoint);
+        float magnitude = SizeMagnitude(packedSize);
 
         //Memorize:
-        if (usedMethod == 0) { usedMethod = i; usedSize = j; bestMagnitude = tInt; }
-        else if (tInt < bestMagnitude) { usedMethod = i; usedSize = j; bestMagnitude = tInt; }
+        if (usedMethod == 0) { usedMethod = i; usedSize = j; bestMagnitude = magnitude; }
+        else if (magnitude < bestMagnitude) { usedMethod = i; usedSize = j; bestMagnitude = magnitude; }
       }
     }
     elements.SetDefaultRotations();
@@ -90,6 +90,6 @@ public static class Atlas
 
   public static float SizeMagnitude(Point size)
   {
-    return ((float)size.x + (float)size.y) * 0.5f;
+    return (size.x + size.y) * 0.5f;
   }
 }

@@ -82,9 +82,7 @@ public class SpriteSingle : MonoBehaviour
     Mesh mesh = filter.mesh;
     if (mesh == null)
     {
-      Mesh nmesh = new Mesh();
-      m_filter.mesh = nmesh;
-      mesh = nmesh;
+      mesh = m_filter.mesh = new Mesh();
     }
     Point size = new Point(coordsRaw.width, coordsRaw.height);
     if (resolutionScalable)
