@@ -63,8 +63,8 @@ public class Spawner : MonoBehaviour {
 				
 				if (success)
 				{
-					GameObject instance = Instantiate(obj, objectPosition, Quaternion.identity) as GameObject;
-					instance.transform.parent = transform;
+					GameObject spawned = Instantiate(obj, objectPosition, Quaternion.identity) as GameObject;
+					spawned.transform.parent = transform;
 				}
 				
 				yield return WaitForSecondsReal.WaitForSeconds(this, spawnRatio, GameplayUILayer.IsPaused);
@@ -83,9 +83,9 @@ public class Spawner : MonoBehaviour {
 
 	GameObject GetRandomObject (out bool isPower)
 	{
-		bool random = Random.Range(0, 100) < 92; //92% use brainer objects
+		bool isBrain = Random.Range(0, 100) < 92; //92% use brainer objects
 
-		if (random)
+		if (isBrain)
 		{
 			isPower = false;
 

@@ -168,11 +168,11 @@ namespace Dream2D.UI.Core
 					}
 					else
 					{
-						Vector2 pP = parent.position;
-						pP = new Vector2(pP.x / Dream2DUI.originResolution.x * Screen.width, pP.y / Dream2DUI.originResolution.y * Screen.height);
-						Vector2 pS = parent.size * Dream2DUI.lowestProportion;
+						Vector2 parentPosition = parent.position;
+						parentPosition = new Vector2(parentPosition.x / Dream2DUI.originResolution.x * Screen.width, parentPosition.y / Dream2DUI.originResolution.y * Screen.height);
+						Vector2 parentSize = parent.size * Dream2DUI.lowestProportion;
 
-						return Dream2DUI.ScreenToWorldPoint(pP + new Vector2((float)position.x / parent.size.x * pS.x, (float)position.y / parent.size.y * pS.y));
+						return Dream2DUI.ScreenToWorldPoint(parentPosition + new Vector2((float)position.x / parent.size.x * parentSize.x, (float)position.y / parent.size.y * parentSize.y));
 					}
 				}
 			}
@@ -348,9 +348,7 @@ namespace Dream2D.UI.Core
 
 			for (int i = 0; i < substrings.Length; i++)
 			{
-				string temp = Generic.GetId(substrings[i]);
-
-				if (id == temp)
+				if (id == Generic.GetId(substrings[i]))
 				{
 					Rect r = Generic.GetRect(substrings[i]);
 					r.x = r.x / width;
@@ -506,10 +504,10 @@ namespace Dream2D.UI.Core
 					atlasSize.x = atlasSize.x - atlasSize.y;
 				}
 
-				float x = (float)xStart / (float)atlasSize.x;
-				float y = (float)yStart / (float)atlasSize.y;
+				float x = (float)xStart / atlasSize.x;
+				float y = (float)yStart / atlasSize.y;
 				float xx = (float)xEnd / atlasSize.x;
-				float yy = (float)yEnd / (float)atlasSize.y;
+				float yy = (float)yEnd / atlasSize.y;
 
 				if (!atlasPartRotated)
 				{

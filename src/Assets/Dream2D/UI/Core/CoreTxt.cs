@@ -294,8 +294,8 @@ namespace Dream2D.UI.Core
 
 			CombineInstance[] combineInstance = new CombineInstance[len];
 
-			bool reachedTAB_N = false;
-			bool calculateDoubleTAB_N = false;
+			bool noGlyph = false;
+			bool isEscapeSequence = false;
 			float xPos = 0;
 			float yPos = yBase;
 			float xFinal = 0;
@@ -311,8 +311,8 @@ namespace Dream2D.UI.Core
 
 			for (int i = 0; i < len; i++)
 			{
-				reachedTAB_N = false;
-				calculateDoubleTAB_N = false;
+				noGlyph = false;
+				isEscapeSequence = false;
 				posV = Vector2.zero;
 				sizeV = Vector2.zero;
 
@@ -323,25 +323,25 @@ namespace Dream2D.UI.Core
 						xPos = 0;
 						yPos += ySpacing;
 
-						reachedTAB_N = true;
-						calculateDoubleTAB_N = true;
+						noGlyph = true;
+						isEscapeSequence = true;
 					}
 					else if (m_text[i + 1] == 't')
 					{
 						xPos += tabSize;
 
-						reachedTAB_N = true;
-						calculateDoubleTAB_N = true;
+						noGlyph = true;
+						isEscapeSequence = true;
 					}
 				}
 				else if (m_text[i] == ' ')
 				{
 					xPos += spaceCharWidth;
 
-					reachedTAB_N = true;
+					noGlyph = true;
 				}
 
-				if (!reachedTAB_N)
+				if (!noGlyph)
 				{
 					Dream2DGlyph g = font.GetGlyph(m_text[i] + string.Empty);
 
@@ -359,7 +359,7 @@ namespace Dream2D.UI.Core
 				else
 				{
 					combineInstance[i].mesh = new Mesh();
-					if (calculateDoubleTAB_N)
+					if (isEscapeSequence)
 					{
 						combineInstance[++i].mesh = new Mesh();
 					}
@@ -461,10 +461,10 @@ namespace Dream2D.UI.Core
 					atlasSize.x = atlasSize.x - atlasSize.y;
 				}
 
-				float x = (float)xStart / (float)atlasSize.x;
-				float y = (float)yStart / (float)atlasSize.y;
-				float xx = (float)xEnd / (float)atlasSize.x;
-				float yy = (float)yEnd / (float)atlasSize.y;
+				float x = (float)xStart / atlasSize.x;
+				float y = (float)yStart / atlasSize.y;
+				float xx = (float)xEnd / atlasSize.x;
+				float yy = (float)yEnd / atlasSize.y;
 
 				if (!rotated)
 				{
