@@ -59,12 +59,12 @@ namespace Talvolor
         /// <param name="array">Array.</param>
         public static T[] Reverse<T>(this T[] array)
         {
-            var rArray = default(T);
+            var item = default(T);
             for (int j = 0; j < array.Length / 2; j++)
             {
-                rArray = array[j];
+                item = array[j];
                 array[j] = array[array.Length - j - 1];
-                array[array.Length - j - 1] = rArray;
+                array[array.Length - j - 1] = item;
             }
             return array;
         }

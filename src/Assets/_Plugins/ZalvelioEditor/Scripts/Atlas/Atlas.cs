@@ -80,12 +80,12 @@ public static class Atlas
 
   private static AtlasElement[] GetContainedElements(List<AtlasElement> elements)
   {
-    List<AtlasElement> nelements = new List<AtlasElement>();
+    List<AtlasElement> containedElements = new List<AtlasElement>();
     for (int i = 0; i < elements.Count; i++)
     {
-      if (elements[i].texture) { nelements.Add(elements[i]); }
+      if (elements[i].texture) { containedElements.Add(elements[i]); }
     }
-    return nelements.ToArray();
+    return containedElements.ToArray();
   }
 
   public static float SizeMagnitude(Point size)
